@@ -39,7 +39,7 @@ namespace TheWay.Tests
         {
             using (MainForm m = Play.Main())
             {
-                m.Show(); m.Commit(j => { Journey r = Play.Ready(); r.Character.CopyTo(j.Character, 0); r.People.CopyTo(j.People, 0); j.Threads[0] = r.Threads[0]; });
+                m.Show(); m.State = Play.Ready(); m.UpdateDesk();
                 Label next = Play.Find<Label>(m, l => l.Text.StartsWith("NEXT"));
                 Assert.Equal("NEXT  •  Ready. Press Begin Your Journey.", next.Text);
                 m.Commit(Game.Begin); m.Commit(Game.Draw);
