@@ -64,7 +64,7 @@ namespace TheWay.Tests
                 choices[0].SelectedIndex = 1; choices[1].SelectedIndex = 4;
                 Assert.Equal("Name", m.State.Character[0]); Assert.Equal("Man", m.State.Character[1]); Assert.Equal(Content.Backgrounds[4], m.State.Character[3]);
                 Play.Click(s, "Save & close");
-                Assert.Equal(m.State.Character, Play.Saved(m).Character); Assert.True(Game.CharacterReady(Play.Saved(m)));
+                Journey saved = Play.Saved(m); Assert.Equal(m.State.Character, saved.Character); Assert.True(Game.CharacterReady(saved));
             }
         }
 
@@ -79,7 +79,7 @@ namespace TheWay.Tests
                 Assert.Equal(12, boxes.Length);
                 for (int i = 0; i < 12; i++) boxes[i].Text = "person " + i / 4 + " field " + i % 4;
                 Play.Click(s, "Save & close");
-                Assert.Equal("person 2 field 0", Play.Saved(m).People[8]); Assert.True(Game.PeopleReady(Play.Saved(m)));
+                Journey saved = Play.Saved(m); Assert.Equal("person 2 field 0", saved.People[8]); Assert.True(Game.PeopleReady(saved));
             }
         }
 
@@ -98,7 +98,7 @@ namespace TheWay.Tests
                     Assert.StartsWith("Entry 1: No roll needed; tracks unchanged.", recorded.Text); Assert.DoesNotContain("Entry 2", recorded.Text);
                     Play.Click(s, "Save & close");
                 }
-                Assert.Equal("A broken promise", Play.Saved(m).Threads[2]); Assert.Equal("The debt is paid.", Play.Saved(m).ThreadHistory);
+                Journey saved = Play.Saved(m); Assert.Equal("A broken promise", saved.Threads[2]); Assert.Equal("The debt is paid.", saved.ThreadHistory);
             }
         }
 
