@@ -10,7 +10,7 @@ namespace TheWay {
    var root=new TableLayoutPanel{Dock=DockStyle.Fill,ColumnCount=1,RowCount=2};root.RowStyles.Add(new RowStyle(SizeType.Absolute,43));root.RowStyles.Add(new RowStyle(SizeType.Percent,100));Body.Controls.Add(root);root.Controls.Add(selector,0,0);var split=new TableLayoutPanel{Dock=DockStyle.Fill,ColumnCount=2};split.ColumnStyles.Add(new ColumnStyle(SizeType.Percent,44));split.ColumnStyles.Add(new ColumnStyle(SizeType.Percent,56));split.Controls.Add(guide,0,0);split.Controls.Add(writing,1,0);root.Controls.Add(split,0,1);guide.AccessibleName="Scene, card, and guidance";writing.AccessibleName="Your journal writing";selector.AccessibleName="Choose a journal entry";
    // The dialog opens only when Flush succeeds and the stage is 1. Entries are rebuilt afterwards
    // because the dialog may have drawn, rolled or resolved.
-   resolve=MainForm.Button("Choice & outcome",()=>{if(Main.State.Stage!=1)return;if(!Main.Flush(true))return;new ResolutionForm(Main).ShowDialog(this);RefreshEntries();});Actions.Controls.Add(resolve);
+   resolve=MainForm.Button("Choice & outcome",()=>{if(Main.State.Stage!=1)return;if(!Main.Flush(true))return;using(var f=new ResolutionForm(Main))f.ShowDialog(this);RefreshEntries();});Actions.Controls.Add(resolve);
    // Only the newest entry can be completed. Reaching stage 2 means the twelfth entry is done, so
    // the journal closes and sends the player to the epilogue.
    complete=MainForm.Button("Complete this entry",()=>{if(index!=Main.State.Entries.Count-1)return; if(Main.Commit(Game.Complete)){RefreshEntries(); if(Main.State.Stage==2){MessageBox.Show("Your twelve entries are complete. Your Epilogue is ready on the desk.");Close();}}});Actions.Controls.Add(complete);

@@ -59,7 +59,7 @@ namespace TheWay
             begin.AutoSize = true; begin.Height = 34;
             // Begin goes through Commit. If Game.Begin refuses, the player is sent to the first
             // unfinished preparation sheet.
-            begin.Click += delegate { if (Commit(Game.Begin)) new JournalForm(this).ShowDialog(this); else OpenPreparation(); };
+            begin.Click += delegate { if (Commit(Game.Begin)) using (JournalForm f = new JournalForm(this)) f.ShowDialog(this); else OpenPreparation(); };
             StyleButton(begin); top.Controls.Add(begin);
             root.Controls.Add(top, 0, 0); root.Controls.Add(desk, 0, 1);
             next.Dock = DockStyle.Fill; next.Padding = new Padding(14, 5, 14, 0);
@@ -171,11 +171,11 @@ namespace TheWay
         {
             switch (id)
             {
-                case "character": new SheetForm(this, "character").ShowDialog(this); UpdateDesk(); break;
-                case "people": new SheetForm(this, "people").ShowDialog(this); UpdateDesk(); break;
-                case "threads": new SheetForm(this, "threads").ShowDialog(this); UpdateDesk(); break;
-                case "journal": new JournalForm(this).ShowDialog(this); UpdateDesk(); break;
-                case "epilogue": new EpilogueForm(this).ShowDialog(this); UpdateDesk(); break;
+                case "character": using (SheetForm f = new SheetForm(this, "character")) f.ShowDialog(this); UpdateDesk(); break;
+                case "people": using (SheetForm f = new SheetForm(this, "people")) f.ShowDialog(this); UpdateDesk(); break;
+                case "threads": using (SheetForm f = new SheetForm(this, "threads")) f.ShowDialog(this); UpdateDesk(); break;
+                case "journal": using (JournalForm f = new JournalForm(this)) f.ShowDialog(this); UpdateDesk(); break;
+                case "epilogue": using (EpilogueForm f = new EpilogueForm(this)) f.ShowDialog(this); UpdateDesk(); break;
                 case "glance": case "faceup":
                     Entry now = Game.Current(State);
                     // The text handles all three stages. Stage 0 is preparation, 2 or more is the
@@ -193,10 +193,10 @@ namespace TheWay
                 case "deck":
                     // The journal opens only when the draw was saved. A refused draw shows its
                     // reason through Commit.
-                    if (Commit(Game.Draw)) new JournalForm(this).ShowDialog(this);
+                    if (Commit(Game.Draw)) using (JournalForm f = new JournalForm(this)) f.ShowDialog(this);
                     break;
                 case "die":
-                    if (Commit(Game.Roll)) new ResolutionForm(this).ShowDialog(this);
+                    if (Commit(Game.Roll)) using (ResolutionForm f = new ResolutionForm(this)) f.ShowDialog(this);
                     break;
             }
         }
