@@ -261,7 +261,7 @@ namespace TheWay
 
         public static string Export(Journey j)
         {
-            StringBuilder r = new StringBuilder("THE WAY: A JOURNEY OF FAITH\r\n0.1.1 Alpha\r\n\r\n");
+            StringBuilder r = new StringBuilder("THE WAY: A JOURNEY OF FAITH\r\n" + Content.Version + "\r\n\r\n");
             r.AppendLine("CHARACTER");
             string[] labels = { "Name", "Gender", "Home", "Livelihood", "Household", "Ambition", "Fear", "Starting belief", "Skill", "What wears you down" };
             for (int i = 0; i < 10; i++) r.AppendLine(labels[i] + ": " + j.Character[i]);

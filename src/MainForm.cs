@@ -26,7 +26,7 @@ namespace TheWay
 
         public MainForm()
         {
-            Text = "The Way: A Journey of Faith — 0.1.1 Alpha";
+            Text = "The Way: A Journey of Faith — " + Content.Version;
             MinimumSize = new Size(1040, 760);
             Size = new Size(1360, 920);
             StartPosition = FormStartPosition.CenterScreen;
@@ -50,7 +50,7 @@ namespace TheWay
             top.Controls.Add(Button("Open journey", OpenJourney));
             top.Controls.Add(Button("Save copy", SaveCopy));
             top.Controls.Add(Button("Export story", Export));
-            top.Controls.Add(Button("How to play", delegate { ShowText("How to play", "PREPARE\nComplete Character, People Who Matter, and one active thread before Begin Your Journey. Short answers are enough.\n\nEACH ENTRY\nRead the milestone. If recovery is needed, describe help or rest first. Read required Scripture in your own Bible and acknowledge it. Choose a route at Entry 6. Draw one card; place its concern in the scene. Write your choice. If the practical outcome is uncertain, state an intended result and a plausible complication, then roll once. Otherwise select No roll needed. Write what happened and complete the entry.\n\nCONSEQUENCES\n1–2: setback. 3–4: progress with a complication. Either applies one cost: Provision −1 or Strain +1. At both limits, describe a new complication instead. 5–6: progress. If the scene provides resources or relief, choose Provision +1 or Strain −1; otherwise choose no change. No roll means no track change.\n\nRECOVERY\nProvision 0: describe seeking work, sharing, or accepting help; reset to 1. Strain 4: describe rest or support; reset to 2. Combine if needed, with no extra draw or roll.\n\nTHE DECK\nShuffle only reorders undrawn cards. It never returns removed cards or changes the face-up card. A new journey begins with all 52.\n\nFINISH\nAfter twelve entries, write Your Epilogue. There is no score. Save or export your story. The journal can always be reopened; later entries unlock as you play.\n\nYour character and cast are fictional. Biblical events remain unchanged. Use your Bible for the passages; no translation is bundled. Do not invent quotations or private messages from Jesus. Dice resolve practical uncertainty, never faith, salvation, or God’s love. There are no combat or death rolls. Jewish people in this setting have varied, human motives; avoid caricatures."); }));
+            top.Controls.Add(Button("How to play", delegate { ShowText("How to play", Content.Rules + "\n\n" + Content.Boundaries); }));
             top.Controls.Add(Button("Reading book", OpenBook));
             top.Controls.Add(Button("Feedback", delegate { OpenUrl("https://journey-feedback.example/the-way-a-journey-of-faith-feedback/"); }));
             sound.Text = ""; sound.AutoSize = true; sound.Height = 34;
@@ -182,7 +182,7 @@ namespace TheWay
                     // epilogue, and otherwise it shows the current chapter and entry out of 12.
                     // The card text appears only when the current entry has a non-negative card
                     // index.
-                    ShowText("At a Glance", (State.Stage == 0 ? "Preparation" : State.Stage >= 2 ? "Epilogue" : Content.Chapter(now.Number) + "\nEntry " + now.Number + " of 12") + "\n\nProvision: " + State.Provision + " / 6\nStrain: " + State.Strain + " / 4\nCards remaining: " + State.Deck.Count + "\n\nNEXT\n" + Game.Next(State) + (now != null && now.Card >= 0 ? "\n\nFACE-UP CARD\n" + Content.CardNames[now.Card] + "\n\n" + Content.CardTexts[now.Card] : "\n\nNo face-up card for this entry.") + "\n\nYour character and cast are fictional. Biblical events remain unchanged. Use your Bible for the passages; no translation is bundled. Do not invent quotations or private messages from Jesus. Dice resolve practical uncertainty, never faith, salvation, or God’s love. There are no combat or death rolls. Jewish people in this setting have varied, human motives; avoid caricatures.");
+                    ShowText("At a Glance", (State.Stage == 0 ? "Preparation" : State.Stage >= 2 ? "Epilogue" : Content.Chapter(now.Number) + "\nEntry " + now.Number + " of 12") + "\n\nProvision: " + State.Provision + " / 6\nStrain: " + State.Strain + " / 4\nCards remaining: " + State.Deck.Count + "\n\nNEXT\n" + Game.Next(State) + (now != null && now.Card >= 0 ? "\n\nFACE-UP CARD\n" + Content.CardNames[now.Card] + "\n\n" + Content.CardTexts[now.Card] : "\n\nNo face-up card for this entry.") + "\n\n" + Content.Boundaries);
                     break;
                 case "shuffle":
                     // With fewer than two undrawn cards, no other order is possible, so the
