@@ -75,7 +75,7 @@ namespace TheWay {
   /// </summary>
   static void DrawText(Graphics g,string text,RectangleF r,float size,Color color,bool bold) { using(var f=new Font(bold?"Georgia":"Segoe UI",size,bold?FontStyle.Bold:FontStyle.Regular,GraphicsUnit.Pixel))using(var b=new SolidBrush(color))using(var fmt=new StringFormat{Trimming=StringTrimming.EllipsisCharacter})g.DrawString(text,f,b,r,fmt); }
   protected override void Dispose(bool disposing) { if(disposing)art.Dispose(); base.Dispose(disposing); }
-  sealed class DeskItem:Button { readonly Desk owner; public readonly string Id; public RectangleF sceneBounds;
+  sealed class DeskItem:Button { readonly Desk owner; public readonly string Id; readonly RectangleF sceneBounds;
    public RectangleF SceneBounds { get { return sceneBounds; } }
    /// <summary>
    /// The item draws itself with user paint and no border so it can show the scene under it.
